@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DMSkin.CloudMusic.View;
-using DMSkin.CloudMusic.Windows;
 
 namespace DMSkin.CloudMusic.View.PromptForm
 {
