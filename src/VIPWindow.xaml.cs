@@ -217,7 +217,7 @@ namespace DMSkin.CloudMusic
                         client.Encoding = System.Text.Encoding.UTF8;
                         string result2 = client.DownloadString(url);
                         JObject parseresult = JObject.Parse(result2);
-                        App.isvip = "true";
+                        App.isvip = "True";
                         App.viptype = parseresult["data"]["viptype"].ToString();
                         App.endtime = parseresult["data"]["endtime"].ToString();
                         App.vipnum = parseresult["data"]["vipnum"].ToString();
@@ -335,7 +335,7 @@ namespace DMSkin.CloudMusic
                     client.Encoding = Encoding.UTF8;
                     string result2 = client.DownloadString(url);
                     JObject parseresult = JObject.Parse(result2);
-                    App.isvip = "true";
+                    App.isvip = "True";
                     App.viptype = parseresult["data"]["viptype"].ToString();
                     App.endtime = parseresult["data"]["endtime"].ToString();
                     App.vipnum = parseresult["data"]["vipnum"].ToString();

@@ -202,10 +202,14 @@ namespace DMSkin.CloudMusic.View.PDFPage {
         private string newoutputpath = "";
         private string userid = "";
         private bool isvip = false;
+        private System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
         
         public PDFMerge(string pagetype) {
             InitializeComponent();
             listView.DataContext = dt;
+            timer.Interval = TimeSpan.FromMilliseconds(1000);
+            timer.Tick += Timer_Tick;
+            timer.Start();
             sc.Pagetext = pageinput.Text;
             if (pagetype == "PDFMerge") {
                 tabtwo.IsSelected = true;

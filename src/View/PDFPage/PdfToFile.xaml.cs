@@ -129,6 +129,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
         /// </summary>
         private string userid = "";
         private bool isvip = false;
+        System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
         /// <summary>
         /// Reads the login state once; App.isvip must parse as a boolean. Every output box starts
         /// at the CALNOLOR folder on the desktop.
@@ -139,6 +140,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
             // The list shows dt directly, so list indices and dt indices match; the row button
             // handlers rely on this.
             listView.ItemsSource = dt;
+            timer.Interval = TimeSpan.FromMilliseconds(1000);
+            timer.Tick += Timer_Tick;
+            timer.Start();
             if (App.userid != "" && App.userid != null)
             {
                 userid = App.userid;
@@ -2099,7 +2103,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                             model.Path = str;
                                             model.Code = FileNameMaxCode + 1;
                                             model.Names = name;
-                                            model.Pages = sc.PageCount.ToString();
+                                            model.Pages = docs.Pages.Count().ToString();
                                             model.Pagetext = "全部";
                                             model.Process = 0;
                                             model.Percentage = "0%";
@@ -2217,7 +2221,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                                 model.Path = str;
                                                 model.Code = FileNameMaxCode + 1;
                                                 model.Names = name;
-                                                model.Pages = sc.PageCount.ToString();
+                                                model.Pages = docs.Pages.Count().ToString();
                                                 model.Pagetext = "全部";
                                                 model.Process = 0;
                                                 model.Percentage = "0%";

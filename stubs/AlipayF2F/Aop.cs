@@ -1,0 +1,31 @@
+namespace Aop.Api
+{
+    public abstract class AopResponse
+    {
+        public string Body { get; set; }
+    }
+}
+
+namespace Aop.Api.Request
+{
+    /// <summary>
+    /// Kept so the namespace VIPWindow imports exists; the stand-in sends no request.
+    /// </summary>
+    public class AlipayTradeQueryRequest
+    {
+        public string BizContent { get; set; }
+    }
+}
+
+namespace Aop.Api.Response
+{
+    public class AlipayTradePrecreateResponse : AopResponse
+    {
+        public string QrCode { get; set; }
+    }
+
+    public class AlipayTradeQueryResponse : AopResponse
+    {
+        public string TradeNo { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using Aop.Api.Response;
+
+namespace Com.Alipay.Model
+{
+    public enum ResultEnum
+    {
+        SUCCESS,
+        FAILED,
+        UNKNOWN
+    }
+
+    public class AlipayF2FPrecreateResult
+    {
+        public ResultEnum Status { get; set; }
+        public AlipayTradePrecreateResponse response { get; set; }
+    }
+
+    public class AlipayF2FQueryResult
+    {
+        public ResultEnum Status { get; set; }
+        public AlipayTradeQueryResponse response { get; set; }
+    }
+}
