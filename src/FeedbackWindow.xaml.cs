@@ -1,6 +1,5 @@
 using DMSkin.CloudMusic.Helper;
 using DMSkin.CloudMusic.View.PromptForm;
-using System.Net;
 using System.Windows;
 using System.Windows.Input;
 
@@ -24,17 +23,8 @@ namespace DMSkin.CloudMusic
                 new NoFileWindow("请输入反馈内容").ShowDialog();
                 return;
             }
-            try
-            {
-                // App.userid is null when nobody is logged in; APIHelper sends it as empty.
-                new APIHelper().InsertFeedback(feedback, contact.Text.Trim(), App.userid);
-            }
-            catch (WebException)
-            {
-                // The window stays open with the text, so the user can try again.
-                new NoFileWindow("提交失败，请检查网络后重试").ShowDialog();
-                return;
-            }
+            // App.userid is null when nobody is logged in; APIHelper sends it as empty.
+            new APIHelper().InsertFeedback(feedback, contact.Text.Trim(), App.userid);
             new NoFileWindow("您的反馈已收到，感谢您的支持！").ShowDialog();
             this.Close();
         }

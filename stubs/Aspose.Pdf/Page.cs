@@ -87,7 +87,7 @@ namespace Aspose.Pdf
             {
                 return;
             }
-            List<SharpImage> loaded = images.Select(image => SharpImage.FromFile(image.File)).ToList();
+            List<SharpImage> loaded = images.Select(image => Load(image.File)).ToList();
             page.Width = XUnit.FromPoint(loaded.Max(image => image.PointWidth));
             page.Height = XUnit.FromPoint(loaded.Max(image => image.PointHeight));
             using (XGraphics graphics = XGraphics.FromPdfPage(page))
@@ -97,6 +97,24 @@ namespace Aspose.Pdf
                     graphics.DrawImage(image, 0, 0, image.PointWidth, image.PointHeight);
                 }
             }
+        }
+
+        /// <summary>
+        /// Reads an image file for PDFsharp, which reads no GIF: a GIF is handed over as PNG.
+        /// </summary>
+        private static SharpImage Load(string file)
+        {
+            if (!Path.GetExtension(file).Equals(".gif", System.StringComparison.OrdinalIgnoreCase))
+            {
+                return SharpImage.FromFile(file);
+            }
+            MemoryStream png = new MemoryStream();
+            using (System.Drawing.Image gif = System.Drawing.Image.FromFile(file))
+            {
+                gif.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            png.Position = 0;
+            return SharpImage.FromStream(png);
         }
     }
 
@@ -113,8 +131,7 @@ namespace Aspose.Pdf
         }
 
         /// <summary>
-        /// Adds an image, drawn on the page when the document is saved (JPEG, PNG or BMP, as
-        /// PDFsharp reads them).
+        /// Adds an image, drawn on the page when the document is saved (JPEG, PNG, BMP or GIF).
         /// </summary>
         public void Add(Image image)
         {
