@@ -38,6 +38,23 @@ namespace CALNOLOR.Tests
             Assert.All(new[] { "pricelevel1", "pricelevel2", "pricelevel3" }, level => decimal.Parse(product["code"][level].ToString()));
         }
 
+        [Theory]
+        [InlineData("13800000004", "CALNOLOR半年会员", "半年VIP", 6)]
+        [InlineData("13800000005", "CALNOLOR一年会员", "1年VIP", 12)]
+        [InlineData("13800000006", "CALNOLOR永久会员", "永久VIP", 0)]
+        public void PaidOrderMakesTheUserAMemberByProductName(string phone, string productName, string vipType, int months)
+        {
+            int userId = PhoneLogin(phone);
+
+            Get("AddPayLog?userid=" + userId + "&amount=1&orderid=o" + phone + "&paytype=微信&productname=" + productName + "&trancationid=t" + phone);
+
+            JToken user = JObject.Parse(Get("GetUserDataByUserId?userid=" + userId))["data"];
+            Assert.Equal("True", user["isvip"].ToString());
+            Assert.Equal(vipType, user["viptype"].ToString());
+            Assert.Equal(months == 0 ? DateTime.MaxValue.Date : DateTime.Today.AddMonths(months), DateTime.Parse(user["endtime"].ToString()).Date);
+            Assert.Equal("1", JObject.Parse(api.InsertMachineCode("m" + phone, userId, "PDF"))["code"].ToString());
+        }
+
         [Fact]
         public void HistoryHoldsTheRecordOnlyForItsUserAndType()
         {
@@ -59,9 +76,17 @@ namespace CALNOLOR.Tests
         /// </summary>
         private static int PhoneLogin(string phone)
         {
+            return (int)JObject.Parse(Get("LoginRegistWithPhone?phone=" + phone + "&producttype=PDF"))["data"]["id"];
+        }
+
+        /// <summary>
+        /// A service call by its own URL, as LoginWindow, MainWindow and VIPWindow make them.
+        /// </summary>
+        private static string Get(string action)
+        {
             using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
             {
-                return (int)JObject.Parse(client.DownloadString(APIHelper.BaseUrl + "LoginRegistWithPhone?phone=" + phone + "&producttype=PDF"))["data"]["id"];
+                return client.DownloadString(APIHelper.BaseUrl + action);
             }
         }
     }
