@@ -69,6 +69,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
             {
                 NoFileWindow win = new NoFileWindow("请先登录");
                 win.ShowDialog();
+                this.Close();
                 return false;
             }
             return base.ShowDialog();
