@@ -625,8 +625,10 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         int firstPage = file.BeginPage == 0 ? 1 : file.BeginPage;
                         for (int page = firstPage; page <= file.EndPage; page++) {
                             Aspose.Pdf.Page pdfPage = document.Pages[page];
+                            int number = 0;
                             foreach (Aspose.Pdf.XImage image in pdfPage.Resources.Images) {
-                                using (FileStream stream = new FileStream(imageFolder + "\\" + name + "_image" + page + "_out.jpg", FileMode.Create)) {
+                                number++;
+                                using (FileStream stream = new FileStream(imageFolder + "\\" + name + "_image" + page + "_" + number + "_out.jpg", FileMode.Create)) {
                                     image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
                                     stream.Close();
                                 }
@@ -641,8 +643,10 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         int firstPage = file.BeginPage == 0 ? 1 : file.BeginPage;
                         for (int page = firstPage; page <= file.EndPage; page++) {
                             Aspose.Pdf.Page pdfPage = document.Pages[page];
+                            int number = 0;
                             foreach (Aspose.Pdf.XImage image in pdfPage.Resources.Images) {
-                                using (FileStream stream = new FileStream(imageFolder + "\\" + name + "_image" + page + "_out.jpg", FileMode.Create)) {
+                                number++;
+                                using (FileStream stream = new FileStream(imageFolder + "\\" + name + "_image" + page + "_" + number + "_out.jpg", FileMode.Create)) {
                                     image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
                                     stream.Close();
                                 }
