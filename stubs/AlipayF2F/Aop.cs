@@ -1,3 +1,5 @@
+// Billing stand-in for the Alipay face-to-face payment SDK: the request and response types,
+// only what VIPWindow uses.
 namespace Aop.Api
 {
     public abstract class AopResponse

@@ -1,3 +1,5 @@
+// Billing stand-in for the Alipay face-to-face payment SDK: the order builder, only what
+// VIPWindow uses.
 using System.Collections.Generic;
 
 namespace Com.Alipay.Domain

@@ -1,3 +1,5 @@
+// Billing stand-in for the Alipay face-to-face payment SDK: the result types, only what
+// VIPWindow uses.
 using Aop.Api.Response;
 
 namespace Com.Alipay.Model

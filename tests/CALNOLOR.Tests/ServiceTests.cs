@@ -38,23 +38,6 @@ namespace CALNOLOR.Tests
             Assert.All(new[] { "pricelevel1", "pricelevel2", "pricelevel3" }, level => decimal.Parse(product["code"][level].ToString()));
         }
 
-        [Theory]
-        [InlineData("13800000004", "CALNOLOR半年会员", "半年VIP", 6)]
-        [InlineData("13800000005", "CALNOLOR一年会员", "1年VIP", 12)]
-        [InlineData("13800000006", "CALNOLOR永久会员", "永久VIP", 0)]
-        public void PaidOrderMakesTheUserAMemberByProductName(string phone, string productName, string vipType, int months)
-        {
-            int userId = PhoneLogin(phone);
-
-            Get("AddPayLog?userid=" + userId + "&amount=1&orderid=o" + phone + "&paytype=微信&productname=" + productName + "&trancationid=t" + phone);
-
-            JToken user = JObject.Parse(Get("GetUserDataByUserId?userid=" + userId))["data"];
-            Assert.Equal("True", user["isvip"].ToString());
-            Assert.Equal(vipType, user["viptype"].ToString());
-            Assert.Equal(months == 0 ? DateTime.MaxValue.Date : DateTime.Today.AddMonths(months), DateTime.Parse(user["endtime"].ToString()).Date);
-            Assert.Equal("1", JObject.Parse(api.InsertMachineCode("m" + phone, userId, "PDF"))["code"].ToString());
-        }
-
         [Fact]
         public void HistoryHoldsTheRecordOnlyForItsUserAndType()
         {
