@@ -21,7 +21,7 @@ namespace Aspose.Pdf
     {
         private string userPassword = "";
         private string ownerPassword = "";
-        private bool optimize;
+        private OptimizationOptions optimization;
         private UglyToad.PdfPig.PdfDocument reader;
 
         /// <summary>
@@ -130,13 +130,14 @@ namespace Aspose.Pdf
         }
 
         /// <summary>
-        /// Plain stand-in for what PDFsharp offers: the next PDF save compresses its streams with
-        /// the best Flate compression. The options are not read: images are neither re-encoded nor
+        /// The next PDF save compresses its new streams with PDFsharp's best Flate compression
+        /// and, with CompressImages set, re-encodes the pages' images as JPEG at ImageQuality (0
+        /// stands for 100) where that makes them smaller (see ImageCompressor). Images are not
         /// resized, and PDFsharp already writes a resource shared by copied pages once.
         /// </summary>
         public void OptimizeResources(OptimizationOptions strategy)
         {
-            optimize = true;
+            optimization = strategy;
         }
 
         /// <summary>
@@ -161,9 +162,13 @@ namespace Aspose.Pdf
                 PdfSharp.Pdf.PdfPage added = page.Source != null ? output.AddPage(page.Source) : output.AddPage();
                 page.DrawImages(added);
             }
-            if (optimize)
+            if (optimization != null)
             {
                 output.Options.FlateEncodeMode = PdfSharp.Pdf.PdfFlateEncodeMode.BestCompression;
+                if (optimization.ImageCompressionOptions.CompressImages)
+                {
+                    ImageCompressor.Compress(output, optimization.ImageQuality == 0 ? 100 : optimization.ImageQuality);
+                }
             }
             if (encrypt && (userPassword != "" || ownerPassword != ""))
             {

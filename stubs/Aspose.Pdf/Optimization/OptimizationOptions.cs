@@ -1,6 +1,7 @@
 // Stands in for Aspose.Pdf.Optimization.OptimizationOptions, ImageCompressionOptions and
-// ImageEncoding of the paid library, with only the members CALNOLOR sets. They are a plain
-// stand-in: kept but not read, as Document.OptimizeResources does only what PDFsharp offers.
+// ImageEncoding of the paid library, with only the members CALNOLOR sets.
+// Document.OptimizeResources reads CompressImages and ImageQuality; Encoding is always JPEG, and
+// ResizeImages, MaxResolution and the Remove, Reuse and Link flags are kept but not read.
 namespace Aspose.Pdf.Optimization
 {
     public enum ImageEncoding
