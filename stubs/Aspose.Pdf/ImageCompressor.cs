@@ -55,7 +55,7 @@ namespace Aspose.Pdf
         /// <summary>
         /// Puts a JPEG in place of the image's stream where it is smaller. Left as they are: images
         /// with a mask or a Decode array, images of other colour spaces than DeviceRGB and
-        /// DeviceGray or of other than 8 bits, and images whose stream cannot be decoded.
+        /// DeviceGray or of other than 8 bits, and images whose stream holds too few pixels.
         /// </summary>
         private static void CompressImage(PdfDictionary image, int quality)
         {
