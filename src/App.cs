@@ -52,24 +52,29 @@ namespace DMSkin.CloudMusic
 
             Helper.APIHelper apihelper = new Helper.APIHelper();
             string version = System.Configuration.ConfigurationSettings.AppSettings["version"];
-            string version_str = apihelper.GetProductVersion();
-            Newtonsoft.Json.Linq.JObject ob = Newtonsoft.Json.Linq.JObject.Parse(version_str);
-            // The reply must be a JSON object with a "code" member. The parse and this read sit
-            // outside the try below, so an exception here ends startup.
-            version_str = ob["code"].ToString();
-            // Any difference between the two strings triggers the prompt, whether the online code
-            // is newer or older. A missing "version" key also triggers it.
-            if (version != version_str)
+            try
             {
-                // This runs inside OnStartup, so the prompt appears before the StartupUri window
-                // opens.
-                MessageBoxResult isok = MessageBox.Show("有新版本，请至官网下载最新版本。", "提示", MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
-                //表示 OK
-                if (isok == MessageBoxResult.OK)
+                string version_str = apihelper.GetProductVersion();
+                Newtonsoft.Json.Linq.JObject ob = Newtonsoft.Json.Linq.JObject.Parse(version_str);
+                version_str = ob["code"].ToString();
+                // Any difference between the two strings triggers the prompt, whether the online code
+                // is newer or older. A missing "version" key also triggers it.
+                if (version != version_str)
                 {
-                    Process.Start(@"explorer.exe", "http://pdf-converter.example/");//打开Url地址  
-                }
+                    // This runs inside OnStartup, so the prompt appears before the StartupUri window
+                    // opens.
+                    MessageBoxResult isok = MessageBox.Show("有新版本，请至官网下载最新版本。", "提示", MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
+                    //表示 OK
+                    if (isok == MessageBoxResult.OK)
+                    {
+                        Process.Start(@"explorer.exe", "http://pdf-converter.example/");//打开Url地址  
+                    }
                  
+                }
+            }
+            catch (Exception)
+            {
+                // No network, an error page or a reply without a "code" member skips the prompt.
             }
             try
             {

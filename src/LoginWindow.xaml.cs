@@ -42,7 +42,6 @@ namespace DMSkin.CloudMusic
         System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
         APIHelper apiHelper = new APIHelper();
 
-        private string yanzhengma = "";//验证码
         private string Ephone = "";//手机号
 
         public LoginWindow()
@@ -285,12 +284,20 @@ namespace DMSkin.CloudMusic
 
             if (IsMobile(text))
             {
-                string vecode = GenerateRandomNumber(4);//手机发送的验证码
-                string GetPhoneCodeByTencent = "http://service.example/ProductAPI/GetPhoneCodeByTencent?phone=" + text + "&verifycode=" + vecode;
+                //验证码由服务端生成并发送，登录时由服务端校验
+                string GetPhoneCodeByTencent = "http://service.example/ProductAPI/GetPhoneCodeByTencent?phone=" + text;
                 WebClient wc = new WebClient();
                 wc.Encoding = Encoding.UTF8;
-                string returnClassroom = wc.DownloadString(GetPhoneCodeByTencent);
-                yanzhengma = vecode;
+                try
+                {
+                    string returnClassroom = wc.DownloadString(GetPhoneCodeByTencent);
+                }
+                catch (WebException)
+                {
+                    NoFileWindow win = new NoFileWindow("短信发送失败，请检查网络");
+                    win.ShowDialog();
+                    return;
+                }
 
                 countSecond = 60;
                 disTimer.Interval = new TimeSpan(0, 0, 0, 1);
@@ -312,19 +319,39 @@ namespace DMSkin.CloudMusic
 
             string btnbadge = btn_vecode.Content.ToString();
 
-            if (vecodeinfo == yanzhengma && btnbadge != "发送短信" && phoneinfo == Ephone && phoneinfo != "")
+            if (vecodeinfo != "" && btnbadge != "发送短信" && phoneinfo == Ephone && phoneinfo != "")
             {
                 btn_plogin.Content = "登录中";
-                string GetUserVipById = "http://service.example/ProductAPI/LoginRegistWithPhone?phone=" + phoneinfo + "&producttype=PDF";
+                string GetUserVipById = "http://service.example/ProductAPI/LoginRegistWithPhone?phone=" + phoneinfo + "&producttype=PDF&verifycode=" + Uri.EscapeDataString(vecodeinfo);
 
                 WebClient wc = new WebClient();
                 wc.Encoding = Encoding.UTF8;
-                string returnClassroom = wc.DownloadString(GetUserVipById);
-                JObject jojir = JObject.Parse(returnClassroom);
-                userid = jojir["data"]["id"].ToString();
-                string machineCode = apiHelper.InsertMachineCode(CommonHelper.GetCpuID(), int.Parse(userid), "PDF");
-                JObject jlistcode = JObject.Parse(machineCode);
-                var jucode = jlistcode["code"].ToString();
+                JObject jojir;
+                string machineCode;
+                string jucode;
+                try
+                {
+                    string returnClassroom = wc.DownloadString(GetUserVipById);
+                    jojir = JObject.Parse(returnClassroom);
+                    if (jojir["code"].ToString() != "1")
+                    {
+                        NoFileWindow win = new NoFileWindow("验证码输入错误");
+                        win.ShowDialog();
+                        btn_plogin.Content = "登录";
+                        return;
+                    }
+                    userid = jojir["data"]["id"].ToString();
+                    machineCode = apiHelper.InsertMachineCode(CommonHelper.GetCpuID(), int.Parse(userid), "PDF");
+                    JObject jlistcode = JObject.Parse(machineCode);
+                    jucode = jlistcode["code"].ToString();
+                }
+                catch (Exception)
+                {
+                    NoFileWindow win = new NoFileWindow("登录失败，请检查网络");
+                    win.ShowDialog();
+                    btn_plogin.Content = "登录";
+                    return;
+                }
 
                 if (jucode == "2")
                 {
@@ -426,7 +453,7 @@ namespace DMSkin.CloudMusic
                     NoFileWindow win = new NoFileWindow("请输入手机号");
                     win.ShowDialog();
                 }
-                if (vecodeinfo != yanzhengma || btnbadge == "发送短信")
+                if (vecodeinfo == "" || btnbadge == "发送短信")
                 {
                     NoFileWindow win = new NoFileWindow("验证码输入错误");
                     win.ShowDialog();

@@ -38,7 +38,7 @@ namespace DMSkin.CloudMusic
             //取得Login.txt文件的物理路径
             string pp = AppDomain.CurrentDomain.BaseDirectory + "Login.txt";
             //建立文件流对象
-            FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate);
+            FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate, FileAccess.Read);
             //将文件对象指针转到0处，即从文件头开始接收数据
             pfs.Seek(0, SeekOrigin.Begin);
             //读数据
@@ -63,27 +63,34 @@ namespace DMSkin.CloudMusic
                 if (time == DateTime.Now.ToString("yyyy-MM-dd"))
                 {
                     string userid = strpp.Split('$')[1];
-                    //获取用户个人信息
-                    WebClient MyWebClient = new WebClient();
-                    string url = "http://pdfservice.example/ProductAPI/GetUserDataByUserId?userid=" + userid + "";
+                    try
+                    {
+                        //获取用户个人信息
+                        WebClient MyWebClient = new WebClient();
+                        string url = "http://pdfservice.example/ProductAPI/GetUserDataByUserId?userid=" + userid + "";
                    
-                    Byte[] pageData = MyWebClient.DownloadData(url);
-                    string pageHtml = Encoding.UTF8.GetString(pageData);
-                    JObject obj = JObject.Parse(pageHtml);
-                    string userimage = obj["data"]["avarturl"].ToString();
-                    string username = obj["data"]["nickname"].ToString();
-                    string phone = obj["data"]["phone"].ToString();
-                    App.userimage = userimage;
-                    App.username = username + phone;
+                        Byte[] pageData = MyWebClient.DownloadData(url);
+                        string pageHtml = Encoding.UTF8.GetString(pageData);
+                        JObject obj = JObject.Parse(pageHtml);
+                        string userimage = obj["data"]["avarturl"].ToString();
+                        string username = obj["data"]["nickname"].ToString();
+                        string phone = obj["data"]["phone"].ToString();
+                        App.userimage = userimage;
+                        App.username = username + phone;
                   
-                    App.userid = obj["data"]["id"].ToString();
-                    App.isvip = obj["data"]["isvip"].ToString();
-                    App.viptype = obj["data"]["viptype"].ToString();
-                    App.endtime = obj["data"]["endtime"].ToString();
-                    App.vipnum = obj["data"]["vipnum"].ToString();
+                        App.userid = obj["data"]["id"].ToString();
+                        App.isvip = obj["data"]["isvip"].ToString();
+                        App.viptype = obj["data"]["viptype"].ToString();
+                        App.endtime = obj["data"]["endtime"].ToString();
+                        App.vipnum = obj["data"]["vipnum"].ToString();
 
-                    App.usertype = "wx";
-                    SetHot();
+                        App.usertype = "wx";
+                        SetHot();
+                    }
+                    catch (Exception)
+                    {
+                        //取不到用户信息时按未登录显示
+                    }
                 }
             }              
             #endregion
@@ -231,7 +238,11 @@ namespace DMSkin.CloudMusic
                 {
                     e.Cancel = true;
                 }
-            }            
+            }
+            else
+            {
+                e.Cancel = true;
+            }
         }
 
 
@@ -517,6 +528,8 @@ namespace DMSkin.CloudMusic
             }
             catch (Exception ex)
             {
+                var win = new View.PromptForm.NoFileWindow("登录信息加载失败，请重新登录");
+                win.ShowDialog();
             }
 
         }
@@ -544,7 +557,7 @@ namespace DMSkin.CloudMusic
                     //取得Log.txt文件的物理路径
                     string pp = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
                 //建立文件流对象
-                FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate);
+                FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate, FileAccess.Read);
                     //将文件对象指针转到0处，即从文件头开始接收数据
                     pfs.Seek(0, SeekOrigin.Begin);
                     //读数据
@@ -667,7 +680,7 @@ namespace DMSkin.CloudMusic
                     {
                         Thread.Sleep(0);
                         var test = this.username.Text;
-                        if (App.userid != "" && App.userid != "")
+                        if (App.userid != "" && App.userid != null)
                         {
                             VIPWindow vipview = new VIPWindow(App.userimage, App.userid, App.username, App.usertype);
                             vipview.ShowInTaskbar = false;
@@ -679,7 +692,7 @@ namespace DMSkin.CloudMusic
                             //取得Log.txt文件的物理路径
                             string pp = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
                             //建立文件流对象
-                            FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate);
+                            FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate, FileAccess.Read);
                             //将文件对象指针转到0处，即从文件头开始接收数据
                             pfs.Seek(0, SeekOrigin.Begin);
                             //读数据
@@ -724,6 +737,7 @@ namespace DMSkin.CloudMusic
 
                                         userimage.ImageSource = bitmap;
                                         vimage.ImageSource = bitmap;
+                                        vimage2.ImageSource = bitmap;
                                     }
                                     this.username.Text = App.username;
                                     uname.Text = App.username;
@@ -788,11 +802,11 @@ namespace DMSkin.CloudMusic
                                     vip.Visibility = Visibility.Visible;
                                     hyzx.Visibility = Visibility.Hidden;
                                 }
+                                Thread t = new Thread(viplogin);
+                                t.SetApartmentState(ApartmentState.STA);
+                                t.IsBackground = true;
+                                t.Start();
                             }
-                            Thread t = new Thread(viplogin);
-                            t.SetApartmentState(ApartmentState.STA);
-                            t.IsBackground = true;
-                            t.Start();
                         }
                     }), null);
         }
@@ -886,7 +900,7 @@ namespace DMSkin.CloudMusic
                     //取得Log.txt文件的物理路径
                     string pp = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
                 //建立文件流对象
-                FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate);
+                FileStream pfs = new FileStream(pp, FileMode.OpenOrCreate, FileAccess.Read);
                     //将文件对象指针转到0处，即从文件头开始接收数据
                     pfs.Seek(0, SeekOrigin.Begin);
                     //读数据

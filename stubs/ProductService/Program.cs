@@ -30,14 +30,22 @@ api.MapGet("/GetProductInfo", () => new
 api.MapGet("/GetUserDataByUserId", (string? userid) => store.Run(s => UserReply(s.Find(userid))));
 api.MapGet("/UpdateUserInfo", (string? userid) => store.Run(s => UserReply(s.Find(userid))));
 
-// SMS stand-in: no message is sent; the code is printed here for the tester to read.
-api.MapGet("/GetPhoneCodeByTencent", (string? phone, string? verifycode) =>
+// SMS stand-in: the service makes the code; no message is sent, the code is printed here for the
+// tester to read. A phone login needs the last code sent to that phone, once.
+var smsCodes = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+api.MapGet("/GetPhoneCodeByTencent", (string? phone) =>
 {
+    if (string.IsNullOrEmpty(phone))
+    {
+        return Fail();
+    }
+    var verifycode = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000).ToString("D4");
+    smsCodes[phone] = verifycode;
     Console.WriteLine($"SMS to {phone}: verification code {verifycode}");
     return new { code = "1" };
 });
 
-api.MapGet("/LoginRegistWithPhone", (string? phone) => string.IsNullOrEmpty(phone)
+api.MapGet("/LoginRegistWithPhone", (string? phone, string? verifycode) => string.IsNullOrEmpty(phone) || string.IsNullOrEmpty(verifycode) || !smsCodes.TryRemove(new KeyValuePair<string, string>(phone, verifycode))
     ? Fail()
     : store.Save(s => UserReply(s.Users.FirstOrDefault(u => u.Phone == phone) ?? s.Add(new User { Phone = phone }))));
 

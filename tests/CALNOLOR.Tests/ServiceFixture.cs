@@ -1,5 +1,6 @@
 using DMSkin.CloudMusic.Helper;
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -16,6 +17,7 @@ namespace CALNOLOR.Tests
     public sealed class ServiceFixture : IDisposable
     {
         private readonly Process service;
+        private readonly ConcurrentQueue<string> output = new ConcurrentQueue<string>();
         private readonly string stateFile = Path.Combine(Path.GetTempPath(), "productservice-" + Guid.NewGuid().ToString("N") + ".json");
 
         public ServiceFixture()
@@ -32,6 +34,7 @@ namespace CALNOLOR.Tests
                     RedirectStandardError = true
                 }
             };
+            service.OutputDataReceived += (sender, e) => output.Enqueue(e.Data ?? "");
             service.Start();
             service.BeginOutputReadLine();
             service.BeginErrorReadLine();
@@ -48,6 +51,24 @@ namespace CALNOLOR.Tests
                     Thread.Sleep(200);
                 }
             }
+        }
+
+        /// <summary>
+        /// The last verification code the service printed for a phone, as a tester reads it from its console.
+        /// </summary>
+        public string SmsCode(string phone)
+        {
+            string prefix = "SMS to " + phone + ": verification code ";
+            for (int i = 0; i < 50; i++)
+            {
+                string line = output.LastOrDefault(l => l.StartsWith(prefix));
+                if (line != null)
+                {
+                    return line.Substring(prefix.Length);
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException(prefix);
         }
 
         public void Dispose()

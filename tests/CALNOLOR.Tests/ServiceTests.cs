@@ -13,6 +13,12 @@ namespace CALNOLOR.Tests
     public class ServiceTests : IClassFixture<ServiceFixture>
     {
         private readonly APIHelper api = new APIHelper();
+        private readonly ServiceFixture service;
+
+        public ServiceTests(ServiceFixture service)
+        {
+            this.service = service;
+        }
 
         [Fact]
         public void StartupVersionEqualsAppVersionSetting()
@@ -20,6 +26,16 @@ namespace CALNOLOR.Tests
             string version = ConfigurationManager.OpenExeConfiguration(typeof(APIHelper).Assembly.Location).AppSettings.Settings["version"].Value;
 
             Assert.Equal(version, JObject.Parse(api.GetProductVersion())["code"].ToString());
+        }
+
+        [Fact]
+        public void PhoneLoginNeedsTheLastCodeSentToThatPhone()
+        {
+            Get("GetPhoneCodeByTencent?phone=13800000004");
+            string code = service.SmsCode("13800000004");
+            string wrong = ((int.Parse(code) + 1) % 10000).ToString("D4");
+
+            Assert.Equal(new[] { "0", "0", "0", "1", "0" }, new[] { "13800000004&verifycode=", "13800000004&verifycode=" + wrong, "13800000005&verifycode=" + code, "13800000004&verifycode=" + code, "13800000004&verifycode=" + code }.Select(query => JObject.Parse(Get("LoginRegistWithPhone?producttype=PDF&phone=" + query))["code"].ToString()));
         }
 
         [Fact]
@@ -55,11 +71,12 @@ namespace CALNOLOR.Tests
         }
 
         /// <summary>
-        /// Finds or creates the user of a phone as LoginWindow's phone login does.
+        /// Finds or creates the user of a phone as LoginWindow's phone login does: an SMS code first, then the login with it.
         /// </summary>
-        private static int PhoneLogin(string phone)
+        private int PhoneLogin(string phone)
         {
-            return (int)JObject.Parse(Get("LoginRegistWithPhone?phone=" + phone + "&producttype=PDF"))["data"]["id"];
+            Get("GetPhoneCodeByTencent?phone=" + phone);
+            return (int)JObject.Parse(Get("LoginRegistWithPhone?phone=" + phone + "&producttype=PDF&verifycode=" + service.SmsCode(phone)))["data"]["id"];
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
         }
         private void Tb_close_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // × answers like 取消; a plain close would make MainWindow_Closing let the program exit.
+            // × answers like 取消.
             YesOrNo = "NO";
             this.DialogResult = true;
         }

@@ -46,7 +46,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
                 // ANSI code page. OpenOrCreate creates a missing file empty. Dropping NULs leaves
                 // just the file's text.
                 string date = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
-                FileStream fs = new FileStream(date, FileMode.OpenOrCreate);
+                FileStream fs = new FileStream(date, FileMode.OpenOrCreate, FileAccess.Read);
                 fs.Seek(0, SeekOrigin.Begin);
                 fs.Read(info, 0, 100);
                 Decoder d = Encoding.Default.GetDecoder();
@@ -90,7 +90,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
             char[] chars = new char[100];
 
             string date = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
-            FileStream fs = new FileStream(date, FileMode.OpenOrCreate);
+            FileStream fs = new FileStream(date, FileMode.OpenOrCreate, FileAccess.Read);
             fs.Seek(0, SeekOrigin.Begin);
             fs.Read(info, 0, 100);
             Decoder d = Encoding.Default.GetDecoder();

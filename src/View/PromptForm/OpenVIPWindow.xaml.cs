@@ -45,7 +45,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
                 // First 100 bytes of Log.txt, ANSI-decoded with NULs removed. A new or empty file
                 // gives "", which never matches today's date, so the promo shows.
                 string date = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
-                FileStream fs = new FileStream(date, FileMode.OpenOrCreate);
+                FileStream fs = new FileStream(date, FileMode.OpenOrCreate, FileAccess.Read);
                 fs.Seek(0, SeekOrigin.Begin);
                 fs.Read(info, 0, 100);
                 Decoder d = Encoding.Default.GetDecoder();
@@ -87,7 +87,7 @@ namespace DMSkin.CloudMusic.View.PromptForm
             char[] chars = new char[100];
 
             string date = AppDomain.CurrentDomain.BaseDirectory + "Log.txt";
-            FileStream fs = new FileStream(date, FileMode.OpenOrCreate);
+            FileStream fs = new FileStream(date, FileMode.OpenOrCreate, FileAccess.Read);
             fs.Seek(0, SeekOrigin.Begin);
             fs.Read(info, 0, 100);
             Decoder d = Encoding.Default.GetDecoder();
