@@ -353,6 +353,11 @@ namespace DMSkin.CloudMusic.View.PDFPage {
         }
         
         private void transformation_Click(object sender, RoutedEventArgs e) {
+            if (transformation.Content.ToString() != "开始转换") {
+                NoFileWindow busyWindow = new NoFileWindow("文件转换中，请等待转换完成");
+                busyWindow.ShowDialog();
+                return;
+            }
             InFiles.Clear();
             for (int n = 0; n < dt.Count; n++) {
                 dt[n].Process = 0;
