@@ -1129,7 +1129,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 }
                 foreach (string path in droppedPaths) {
                     if (dt.Count < maxFiles) {
-                        if (path.LastIndexOf(".") == -1) {
+                        if (Directory.Exists(path)) {
                             DirectoryInfo folderInfo = new DirectoryInfo(path);
                             FileInfo[] pdfFiles = folderInfo.GetFiles("*.pdf");
                             droppedCount = pdfFiles.Length;
