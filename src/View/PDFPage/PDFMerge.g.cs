@@ -982,7 +982,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 extension = Path.GetExtension(path);
                                 if (extension.ToLower() == ".pdf") {
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1062,7 +1062,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 if (existing == 0 && dt.Count < maxFiles) {
                                     string fileName = pdfFiles[n].Name;
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(fullname);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1139,7 +1139,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 if (existing == 0 && dt.Count < maxFiles) {
                                     string fileName = pdfFiles[n].Name;
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(fullname);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1178,7 +1178,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 string fileName = Path.GetFileName(path);
                                 if (fileName.ToLower().LastIndexOf(".pdf") != -1) {
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         if (passwordType == Aspose.Pdf.PasswordType.None) {
