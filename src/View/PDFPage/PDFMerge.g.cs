@@ -545,8 +545,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                     if (!Directory.Exists(outputFolder)) Directory.CreateDirectory(outputFolder);
                     FileConvertModel row = dt.First(x => x.Path == oldpath);
                     if (file.pwd == null) {
-                        Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath);
-                        Aspose.Pdf.Document target = new Aspose.Pdf.Document();
+                        using Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath);
+                        using Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                         for (int page = file.BeginPage; page <= file.EndPage; page++) {
                             target.Pages.Add(source.Pages[page]);
                         }
@@ -558,9 +558,9 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         row.IsDeleted = true;
                         source.Dispose();
                     } else {
-                        Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath, file.pwd);
+                        using Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath, file.pwd);
                         source.Encrypt("", "", 0, Aspose.Pdf.CryptoAlgorithm.RC4x128);
-                        Aspose.Pdf.Document target = new Aspose.Pdf.Document();
+                        using Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                         for (int page = file.BeginPage; page <= file.EndPage; page++) {
                             target.Pages.Add(source.Pages[page]);
                         }
@@ -701,7 +701,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                     if (!Directory.Exists(outputFolder)) Directory.CreateDirectory(outputFolder);
                     if (File.Exists(file.Path)) {
                         if (file.pwd != null) {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
                             Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                             for (int page = file.BeginPage; page <= file.EndPage; page++) {
                                 target.Pages.Add(source.Pages[page]);
@@ -732,7 +732,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                             doneRow.Opencatalog = outputFolder;
                             doneRow.IsDeleted = true;
                         } else {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
                             Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                             for (int page = file.BeginPage; page <= file.EndPage; page++) {
                                 target.Pages.Add(source.Pages[page]);
@@ -867,7 +867,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 foreach (PDFToFile file in InFiles) {
                     if (File.Exists(file.Path)) {
                         if (file.pwd != null) {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
@@ -876,7 +876,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 merged.Pages.Add(source.Pages[page]);
                             }
                         } else {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
