@@ -1014,6 +1014,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                             dt.Add(row);
                                         }
                                     } catch (Exception) {
+                                        NoFileWindow failWindow = new NoFileWindow("上传失败");
+                                        failWindow.ShowDialog();
                                     }
                                 }
                             }
@@ -1169,6 +1171,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                             dt.Add(row);
                                         }
                                     } catch (Exception) {
+                                        NoFileWindow failWindow = new NoFileWindow("上传失败");
+                                        failWindow.ShowDialog();
                                     }
                                 }
                             }
