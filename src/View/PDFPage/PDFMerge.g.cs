@@ -522,6 +522,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         m.IsDeleted = true;
                         return true;
                     });
+                    NoFileWindow failWindow = new NoFileWindow("转换失败，请检查文件密码和页码");
+                    failWindow.ShowDialog();
                 }
             }
         }
