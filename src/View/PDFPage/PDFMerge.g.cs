@@ -353,6 +353,11 @@ namespace DMSkin.CloudMusic.View.PDFPage {
         }
         
         private void transformation_Click(object sender, RoutedEventArgs e) {
+            if (transformation.Content.ToString() != "开始转换") {
+                NoFileWindow busyWindow = new NoFileWindow("文件转换中，请等待转换完成");
+                busyWindow.ShowDialog();
+                return;
+            }
             InFiles.Clear();
             for (int n = 0; n < dt.Count; n++) {
                 dt[n].Process = 0;
@@ -517,6 +522,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         m.IsDeleted = true;
                         return true;
                     });
+                    NoFileWindow failWindow = new NoFileWindow("转换失败，请检查文件密码和页码");
+                    failWindow.ShowDialog();
                 }
             }
         }
@@ -540,8 +547,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                     if (!Directory.Exists(outputFolder)) Directory.CreateDirectory(outputFolder);
                     FileConvertModel row = dt.First(x => x.Path == oldpath);
                     if (file.pwd == null) {
-                        Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath);
-                        Aspose.Pdf.Document target = new Aspose.Pdf.Document();
+                        using Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath);
+                        using Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                         for (int page = file.BeginPage; page <= file.EndPage; page++) {
                             target.Pages.Add(source.Pages[page]);
                         }
@@ -553,9 +560,9 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                         row.IsDeleted = true;
                         source.Dispose();
                     } else {
-                        Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath, file.pwd);
+                        using Aspose.Pdf.Document source = new Aspose.Pdf.Document(oldpath, file.pwd);
                         source.Encrypt("", "", 0, Aspose.Pdf.CryptoAlgorithm.RC4x128);
-                        Aspose.Pdf.Document target = new Aspose.Pdf.Document();
+                        using Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                         for (int page = file.BeginPage; page <= file.EndPage; page++) {
                             target.Pages.Add(source.Pages[page]);
                         }
@@ -696,7 +703,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                     if (!Directory.Exists(outputFolder)) Directory.CreateDirectory(outputFolder);
                     if (File.Exists(file.Path)) {
                         if (file.pwd != null) {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
                             Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                             for (int page = file.BeginPage; page <= file.EndPage; page++) {
                                 target.Pages.Add(source.Pages[page]);
@@ -727,7 +734,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                             doneRow.Opencatalog = outputFolder;
                             doneRow.IsDeleted = true;
                         } else {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
                             Aspose.Pdf.Document target = new Aspose.Pdf.Document();
                             for (int page = file.BeginPage; page <= file.EndPage; page++) {
                                 target.Pages.Add(source.Pages[page]);
@@ -862,7 +869,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 foreach (PDFToFile file in InFiles) {
                     if (File.Exists(file.Path)) {
                         if (file.pwd != null) {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
@@ -871,7 +878,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 merged.Pages.Add(source.Pages[page]);
                             }
                         } else {
-                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
@@ -977,7 +984,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 extension = Path.GetExtension(path);
                                 if (extension.ToLower() == ".pdf") {
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1009,6 +1016,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                             dt.Add(row);
                                         }
                                     } catch (Exception) {
+                                        NoFileWindow failWindow = new NoFileWindow("上传失败");
+                                        failWindow.ShowDialog();
                                     }
                                 }
                             }
@@ -1057,7 +1066,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 if (existing == 0 && dt.Count < maxFiles) {
                                     string fileName = pdfFiles[n].Name;
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(fullname);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1124,7 +1133,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 }
                 foreach (string path in droppedPaths) {
                     if (dt.Count < maxFiles) {
-                        if (path.LastIndexOf(".") == -1) {
+                        if (Directory.Exists(path)) {
                             DirectoryInfo folderInfo = new DirectoryInfo(path);
                             FileInfo[] pdfFiles = folderInfo.GetFiles("*.pdf");
                             droppedCount = pdfFiles.Length;
@@ -1134,7 +1143,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 if (existing == 0 && dt.Count < maxFiles) {
                                     string fileName = pdfFiles[n].Name;
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(fullname);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         FileConvertModel row = new FileConvertModel();
@@ -1164,6 +1173,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                             dt.Add(row);
                                         }
                                     } catch (Exception) {
+                                        NoFileWindow failWindow = new NoFileWindow("上传失败");
+                                        failWindow.ShowDialog();
                                     }
                                 }
                             }
@@ -1173,7 +1184,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 string fileName = Path.GetFileName(path);
                                 if (fileName.ToLower().LastIndexOf(".pdf") != -1) {
                                     try {
-                                        Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
+                                        using Aspose.Pdf.Facades.PdfFileInfo fileInfo = new Aspose.Pdf.Facades.PdfFileInfo();
                                         fileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType passwordType = fileInfo.PasswordType;
                                         if (passwordType == Aspose.Pdf.PasswordType.None) {
