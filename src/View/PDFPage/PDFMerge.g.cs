@@ -866,10 +866,12 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 }
                 if (!Directory.Exists(outputFolder)) Directory.CreateDirectory(outputFolder);
                 Aspose.Pdf.Document merged = new Aspose.Pdf.Document();
+                List<Aspose.Pdf.Document> sources = new List<Aspose.Pdf.Document>();
                 foreach (PDFToFile file in InFiles) {
                     if (File.Exists(file.Path)) {
                         if (file.pwd != null) {
-                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path, file.pwd);
+                            sources.Add(source);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
@@ -878,7 +880,8 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                                 merged.Pages.Add(source.Pages[page]);
                             }
                         } else {
-                            using Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            Aspose.Pdf.Document source = new Aspose.Pdf.Document(file.Path);
+                            sources.Add(source);
                             FileConvertModel halfRow = dt.First(x => x.Path == file.Path);
                             halfRow.Process = 50;
                             halfRow.Percentage = "50%";
@@ -894,6 +897,7 @@ namespace DMSkin.CloudMusic.View.PDFPage {
                 }
                 merged.Save(outputFile);
                 merged.Dispose();
+                sources.ForEach(source => source.Dispose());
                 foreach (PDFToFile file in InFiles) {
                     FileConvertModel doneRow = dt.First(x => x.Path == file.Path);
                     doneRow.Process = 100;
