@@ -1093,7 +1093,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     {
                         // isdeleted false stops the list from being cleared. IsDeleted false
                         // disables each row's delete button through its XAML binding until the
-                        // worker finishes or fails that row.
+                        // worker finishes or fails that row, or the start fails.
                         isdeleted = false;
                         dt.All(m => { m.IsDeleted = false; return true; });
                         loading.Visibility = Visibility.Visible;
@@ -1361,6 +1361,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         }
                         catch (Exception e1)
                         {
+                            isdeleted = true;
+                            dt.All(m => { m.IsDeleted = true; return true; });
                             loading.Visibility = Visibility.Hidden;
                             if (btn != null)
                             {
@@ -1617,6 +1619,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     }
                     catch (Exception e1)
                     {
+                        isdeleted = true;
+                        dt.All(m => { m.IsDeleted = true; return true; });
                         loading.Visibility = Visibility.Hidden;
                         if (btn != null)
                         {
