@@ -1030,8 +1030,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
         }
 
         /// <summary>
-        /// False from the start of a conversion until its worker finishes; Deletebtn_Click refuses
-        /// to clear the list meanwhile.
+        /// False from the start of a conversion until its worker finishes or the start fails;
+        /// Deletebtn_Click refuses to clear the list and Startconversion_Click starts nothing
+        /// meanwhile.
         /// </summary>
         private bool isdeleted = true;
 
@@ -1044,6 +1045,12 @@ namespace DMSkin.CloudMusic.View.PDFPage
         /// </summary>
         private async void Startconversion_Click(object sender, RoutedEventArgs e)//转换按钮
         {
+            // A worker still converting reads InFiles and the option fields, so nothing starts
+            // until it has finished.
+            if (isdeleted == false)
+            {
+                return;
+            }
             if (App.isvip != "" && App.isvip != null)
             {
                 isvip = bool.Parse(App.isvip.ToLower());
