@@ -918,7 +918,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 30;
                                     file2.Percentage = "30%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    GifDevice device = new GifDevice(resolution);
                                     device.Process(newfile.Pages[i], imageStream);
                                     imageStream.Close();
                                 }
@@ -954,7 +954,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 70;
                                     file2.Percentage = "70%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    BmpDevice device = new BmpDevice(resolution);
                                     device.Process(newfile.Pages[i], fs);
                                     fs.Close();
                                 }
@@ -990,7 +990,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 70;
                                     file2.Percentage = "50%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    EmfDevice device = new EmfDevice(resolution);
                                     device.Process(newfile.Pages[i], fs);
                                     fs.Close();
                                 }

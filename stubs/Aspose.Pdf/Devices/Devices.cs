@@ -1,7 +1,8 @@
-// Stands in for Aspose.Pdf.Devices.Resolution, JpegDevice and PngDevice of the paid library, with
-// only the members CALNOLOR calls. Page rendering is a plain stand-in: no served package renders
-// PDF pages on .NET Framework, so a page comes out as a blank white image of its size at the
-// given resolution, in the device's format (System.Drawing).
+// Stands in for Aspose.Pdf.Devices.Resolution, JpegDevice, PngDevice, GifDevice, BmpDevice and
+// EmfDevice of the paid library, with only the members CALNOLOR calls. Page rendering is a plain
+// stand-in: no served package renders PDF pages on .NET Framework, so a page comes out as a blank
+// white image of its size at the given resolution, in the device's format (System.Drawing).
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -76,6 +77,97 @@ namespace Aspose.Pdf.Devices
             using (Bitmap image = Blank.Of(page, resolution))
             {
                 image.Save(output, ImageFormat.Png);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes a page as a GIF image.
+    /// </summary>
+    public class GifDevice
+    {
+        private readonly Resolution resolution;
+
+        public GifDevice(Resolution resolution)
+        {
+            this.resolution = resolution;
+        }
+
+        /// <summary>
+        /// Plain stand-in: writes a blank white image of the page's size.
+        /// </summary>
+        public void Process(Page page, Stream output)
+        {
+            using (Bitmap image = Blank.Of(page, resolution))
+            {
+                image.Save(output, ImageFormat.Gif);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes a page as a BMP image.
+    /// </summary>
+    public class BmpDevice
+    {
+        private readonly Resolution resolution;
+
+        public BmpDevice(Resolution resolution)
+        {
+            this.resolution = resolution;
+        }
+
+        /// <summary>
+        /// Plain stand-in: writes a blank white image of the page's size.
+        /// </summary>
+        public void Process(Page page, Stream output)
+        {
+            using (Bitmap image = Blank.Of(page, resolution))
+            {
+                image.Save(output, ImageFormat.Bmp);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes a page as an EMF metafile.
+    /// </summary>
+    public class EmfDevice
+    {
+        private readonly Resolution resolution;
+
+        public EmfDevice(Resolution resolution)
+        {
+            this.resolution = resolution;
+        }
+
+        /// <summary>
+        /// Plain stand-in: writes a blank white image of the page's size. GDI+ has no EMF
+        /// encoder, so the image is drawn into a metafile recorded into the stream, framed at
+        /// the page's size in inches. Under Mono, libgdiplus records no metafile, so nothing is
+        /// written there.
+        /// </summary>
+        public void Process(Page page, Stream output)
+        {
+            using (Bitmap image = Blank.Of(page, resolution))
+            using (Bitmap reference = new Bitmap(1, 1))
+            using (Graphics referenceGraphics = Graphics.FromImage(reference))
+            {
+                RectangleF frame = new RectangleF(0, 0, (float)image.Width / resolution.Value, (float)image.Height / resolution.Value);
+                IntPtr hdc = referenceGraphics.GetHdc();
+                try
+                {
+                    using (Metafile metafile = new Metafile(output, hdc, frame, MetafileFrameUnit.Inch, EmfType.EmfOnly))
+                    using (Graphics graphics = Graphics.FromImage(metafile))
+                    {
+                        graphics.PageUnit = GraphicsUnit.Inch;
+                        graphics.DrawImage(image, frame);
+                    }
+                }
+                finally
+                {
+                    referenceGraphics.ReleaseHdc(hdc);
+                }
             }
         }
     }
