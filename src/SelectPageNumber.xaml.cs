@@ -47,7 +47,7 @@ namespace DMSkin.CloudMusic
 
         private void Allpage_Click(object sender, RoutedEventArgs e)
         {
-            // Only the end is filled in; the start keeps whatever it holds.
+            this.pageStart.Text = "1";
             this.pageEnd.Text = this.pages.ToString();
         }
 
