@@ -254,7 +254,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             Retypath = newoutputpath + "\\" + oldname;
                             foldstr = newoutputpath;
                         }
-                        // An empty newoutputpath, left by cancelling the folder dialog, makes
+                        // An empty newoutputpath, left by clearing the path box, makes
                         // CreateDirectory throw. Every file of the batch then ends as "失败".
                         if (!(System.IO.Directory.Exists(foldstr)))//文件夹不存在，就创建文件夹
                             System.IO.Directory.CreateDirectory(foldstr);
@@ -1751,33 +1751,32 @@ namespace DMSkin.CloudMusic.View.PDFPage
             switch (parentTab.SelectedIndex)
             {
                 case 1:
-                    outputPath_word.Text = outputpath();
+                    outputPath_word.Text = outputpath(outputPath_word.Text);
                     break;
                 case 2:
-                    outputpath_excel.Text = outputpath();
+                    outputpath_excel.Text = outputpath(outputpath_excel.Text);
                     break;
                 case 3:
-                    outputpath_ppt.Text = outputpath();
+                    outputpath_ppt.Text = outputpath(outputpath_ppt.Text);
                     break;
                 case 4:
-                    outputpath_img.Text = outputpath();
+                    outputpath_img.Text = outputpath(outputpath_img.Text);
                     break;
                 case 5:
-                    outputpath_html.Text = outputpath();
+                    outputpath_html.Text = outputpath(outputpath_html.Text);
                     break;
                 case 6:
-                    outputpath_txt.Text = outputpath();
+                    outputpath_txt.Text = outputpath(outputpath_txt.Text);
                     break;
                 default: break;
             }
         }
-        private string outputpath()
+        private string outputpath(string oldpath)
         {
-            string resualt = "";
+            string resualt = oldpath;
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
             System.Windows.Forms.DialogResult result = dialog.ShowDialog();
-            // Cancel returns an empty string, which the caller writes into the path box as is,
-            // replacing the previous folder.
+            // Cancel returns the folder the path box already holds, so it stays as it was.
             if (result == System.Windows.Forms.DialogResult.Cancel)
             {
                 return resualt;
