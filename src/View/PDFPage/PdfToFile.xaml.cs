@@ -656,6 +656,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         file.Openfile = filenamestr;
                         file.Opencatalog = foldstr;
                         file.IsDeleted = true;
+                        oldfile.Dispose();
+                        newfile.Dispose();
                         //新增
                         if (userid != "" && userid != null)
                         {
@@ -1992,6 +1994,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         // Protected files are listed with Pages "有密码" until PDFMM
                                         // fills in the real count when conversion starts.
@@ -2105,6 +2108,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
@@ -2222,6 +2226,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
@@ -2277,6 +2282,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
                                             Document docs = new Document(path);
