@@ -497,7 +497,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         file.Percentage = "0%";
                         file.Openfile = "";
                         file.Opencatalog = "";
-                        listView.Items.Refresh();
+                        this.Dispatcher.Invoke(new Action(() => listView.Items.Refresh()));
                     }
                     else
                     {
