@@ -279,11 +279,10 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             newfilename = oldname + ".doc";
                             filenamestr = Retypath + ".doc";
                             savetype.Format = Aspose.Pdf.DocSaveOptions.DocFormat.Doc;
-                            // A range spanning more than 100 pages (EndPage - BeginPage >= 100,
-                            // e.g. 1 to 101) saves the whole source document instead of the
-                            // extracted copy, so every page of the file is written. Shorter ranges
-                            // save only the copied pages.
-                            if (InFile.EndPage - begin >= 100)
+                            // A range of every page (1 to the page count) saves the source
+                            // document itself; any other range saves the extracted copy, so only
+                            // the chosen pages are written.
+                            if (begin == 1 && InFile.EndPage == oldfile.Pages.Count)
                             {
                                 oldfile.Save(filenamestr, savetype);
                             }
@@ -301,7 +300,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             newfilename = oldname + ".docx";
                             filenamestr = Retypath + ".docx";
                             savetype.Format = Aspose.Pdf.DocSaveOptions.DocFormat.DocX;
-                            if (InFile.EndPage - begin >= 100)
+                            if (begin == 1 && InFile.EndPage == oldfile.Pages.Count)
                             {
                                 oldfile.Save(filenamestr, savetype);
                             }
