@@ -2199,9 +2199,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     string path = newdt[index];
                     if (dt.Count < allNum)
                     {
-                        // A dropped path without a '.' is read as a folder, and one with a '.' as
-                        // a file, whatever it is on disk.
-                        if (path.LastIndexOf(".") == -1)//如果有文件夹
+                        // A dropped path that is a folder on disk is read as a folder, and any
+                        // other path as a file.
+                        if (Directory.Exists(path))//如果有文件夹
                         {
                             DirectoryInfo dictoryInfo = new DirectoryInfo(path);
                             FileInfo[] fileInfos = dictoryInfo.GetFiles("*.pdf");
