@@ -254,7 +254,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             Retypath = newoutputpath + "\\" + oldname;
                             foldstr = newoutputpath;
                         }
-                        // An empty newoutputpath, left by cancelling the folder dialog, makes
+                        // An empty newoutputpath, left by clearing the path box, makes
                         // CreateDirectory throw. Every file of the batch then ends as "失败".
                         if (!(System.IO.Directory.Exists(foldstr)))//文件夹不存在，就创建文件夹
                             System.IO.Directory.CreateDirectory(foldstr);
@@ -279,11 +279,10 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             newfilename = oldname + ".doc";
                             filenamestr = Retypath + ".doc";
                             savetype.Format = Aspose.Pdf.DocSaveOptions.DocFormat.Doc;
-                            // A range spanning more than 100 pages (EndPage - BeginPage >= 100,
-                            // e.g. 1 to 101) saves the whole source document instead of the
-                            // extracted copy, so every page of the file is written. Shorter ranges
-                            // save only the copied pages.
-                            if (InFile.EndPage - begin >= 100)
+                            // A range of every page (1 to the page count) saves the source
+                            // document itself; any other range saves the extracted copy, so only
+                            // the chosen pages are written.
+                            if (begin == 1 && InFile.EndPage == oldfile.Pages.Count)
                             {
                                 oldfile.Save(filenamestr, savetype);
                             }
@@ -301,7 +300,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             newfilename = oldname + ".docx";
                             filenamestr = Retypath + ".docx";
                             savetype.Format = Aspose.Pdf.DocSaveOptions.DocFormat.DocX;
-                            if (InFile.EndPage - begin >= 100)
+                            if (begin == 1 && InFile.EndPage == oldfile.Pages.Count)
                             {
                                 oldfile.Save(filenamestr, savetype);
                             }
@@ -497,7 +496,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         file.Percentage = "0%";
                         file.Openfile = "";
                         file.Opencatalog = "";
-                        listView.Items.Refresh();
+                        this.Dispatcher.Invoke(new Action(() => listView.Items.Refresh()));
                     }
                     else
                     {
@@ -656,6 +655,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         file.Openfile = filenamestr;
                         file.Opencatalog = foldstr;
                         file.IsDeleted = true;
+                        oldfile.Dispose();
+                        newfile.Dispose();
                         //新增
                         if (userid != "" && userid != null)
                         {
@@ -918,7 +919,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 30;
                                     file2.Percentage = "30%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    GifDevice device = new GifDevice(resolution);
                                     device.Process(newfile.Pages[i], imageStream);
                                     imageStream.Close();
                                 }
@@ -954,7 +955,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 70;
                                     file2.Percentage = "70%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    BmpDevice device = new BmpDevice(resolution);
                                     device.Process(newfile.Pages[i], fs);
                                     fs.Close();
                                 }
@@ -990,7 +991,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                     file2.Process = 70;
                                     file2.Percentage = "50%";
                                     Resolution resolution = new Resolution(300);
-                                    PngDevice device = new PngDevice(resolution);
+                                    EmfDevice device = new EmfDevice(resolution);
                                     device.Process(newfile.Pages[i], fs);
                                     fs.Close();
                                 }
@@ -1030,8 +1031,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
         }
 
         /// <summary>
-        /// False from the start of a conversion until its worker finishes; Deletebtn_Click refuses
-        /// to clear the list meanwhile.
+        /// False from the start of a conversion until its worker finishes or the start fails;
+        /// Deletebtn_Click refuses to clear the list and Startconversion_Click starts nothing
+        /// meanwhile.
         /// </summary>
         private bool isdeleted = true;
 
@@ -1044,6 +1046,12 @@ namespace DMSkin.CloudMusic.View.PDFPage
         /// </summary>
         private async void Startconversion_Click(object sender, RoutedEventArgs e)//转换按钮
         {
+            // A worker still converting reads InFiles and the option fields, so nothing starts
+            // until it has finished.
+            if (isdeleted == false)
+            {
+                return;
+            }
             if (App.isvip != "" && App.isvip != null)
             {
                 isvip = bool.Parse(App.isvip.ToLower());
@@ -1093,7 +1101,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     {
                         // isdeleted false stops the list from being cleared. IsDeleted false
                         // disables each row's delete button through its XAML binding until the
-                        // worker finishes or fails that row.
+                        // worker finishes or fails that row, or the start fails.
                         isdeleted = false;
                         dt.All(m => { m.IsDeleted = false; return true; });
                         loading.Visibility = Visibility.Visible;
@@ -1361,6 +1369,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         }
                         catch (Exception e1)
                         {
+                            isdeleted = true;
+                            dt.All(m => { m.IsDeleted = true; return true; });
                             loading.Visibility = Visibility.Hidden;
                             if (btn != null)
                             {
@@ -1617,6 +1627,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     }
                     catch (Exception e1)
                     {
+                        isdeleted = true;
+                        dt.All(m => { m.IsDeleted = true; return true; });
                         loading.Visibility = Visibility.Hidden;
                         if (btn != null)
                         {
@@ -1740,33 +1752,32 @@ namespace DMSkin.CloudMusic.View.PDFPage
             switch (parentTab.SelectedIndex)
             {
                 case 1:
-                    outputPath_word.Text = outputpath();
+                    outputPath_word.Text = outputpath(outputPath_word.Text);
                     break;
                 case 2:
-                    outputpath_excel.Text = outputpath();
+                    outputpath_excel.Text = outputpath(outputpath_excel.Text);
                     break;
                 case 3:
-                    outputpath_ppt.Text = outputpath();
+                    outputpath_ppt.Text = outputpath(outputpath_ppt.Text);
                     break;
                 case 4:
-                    outputpath_img.Text = outputpath();
+                    outputpath_img.Text = outputpath(outputpath_img.Text);
                     break;
                 case 5:
-                    outputpath_html.Text = outputpath();
+                    outputpath_html.Text = outputpath(outputpath_html.Text);
                     break;
                 case 6:
-                    outputpath_txt.Text = outputpath();
+                    outputpath_txt.Text = outputpath(outputpath_txt.Text);
                     break;
                 default: break;
             }
         }
-        private string outputpath()
+        private string outputpath(string oldpath)
         {
-            string resualt = "";
+            string resualt = oldpath;
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
             System.Windows.Forms.DialogResult result = dialog.ShowDialog();
-            // Cancel returns an empty string, which the caller writes into the path box as is,
-            // replacing the previous folder.
+            // Cancel returns the folder the path box already holds, so it stays as it was.
             if (result == System.Windows.Forms.DialogResult.Cancel)
             {
                 return resualt;
@@ -1982,6 +1993,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         // Protected files are listed with Pages "有密码" until PDFMM
                                         // fills in the real count when conversion starts.
@@ -2095,6 +2107,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
@@ -2186,9 +2199,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
                     string path = newdt[index];
                     if (dt.Count < allNum)
                     {
-                        // A dropped path without a '.' is read as a folder, and one with a '.' as
-                        // a file, whatever it is on disk.
-                        if (path.LastIndexOf(".") == -1)//如果有文件夹
+                        // A dropped path that is a folder on disk is read as a folder, and any
+                        // other path as a file.
+                        if (Directory.Exists(path))//如果有文件夹
                         {
                             DirectoryInfo dictoryInfo = new DirectoryInfo(path);
                             FileInfo[] fileInfos = dictoryInfo.GetFiles("*.pdf");
@@ -2212,6 +2225,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(str);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         FileConvertModel model = new FileConvertModel();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
@@ -2267,6 +2281,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                                         PdfFileInfo pdfFileInfo = new PdfFileInfo();
                                         pdfFileInfo.BindPdf(path);
                                         Aspose.Pdf.PasswordType pw = pdfFileInfo.PasswordType;
+                                        pdfFileInfo.Dispose();
                                         if (pw == Aspose.Pdf.PasswordType.None)
                                         {
                                             Document docs = new Document(path);
