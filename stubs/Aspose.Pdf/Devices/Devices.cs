@@ -1,7 +1,8 @@
-// Stands in for Aspose.Pdf.Devices.Resolution, JpegDevice, PngDevice, GifDevice, BmpDevice and
-// EmfDevice of the paid library, with only the members CALNOLOR calls. Page rendering is a plain
-// stand-in: no served package renders PDF pages on .NET Framework, so a page comes out as a blank
-// white image of its size at the given resolution, in the device's format (System.Drawing).
+// Stands in for Aspose.Pdf.Devices.Resolution, JpegDevice, ImageDevice, PngDevice, GifDevice,
+// BmpDevice and EmfDevice of the paid library, with only the members CALNOLOR calls. Page
+// rendering is a plain stand-in: no served package renders PDF pages on .NET Framework, so a page
+// comes out as a blank white image of its size at the given resolution, in the device's format
+// (System.Drawing).
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -58,15 +59,17 @@ namespace Aspose.Pdf.Devices
     }
 
     /// <summary>
-    /// Writes a page as a PNG image.
+    /// Writes a page as an image in one System.Drawing format.
     /// </summary>
-    public class PngDevice
+    public abstract class ImageDevice
     {
         private readonly Resolution resolution;
+        private readonly ImageFormat format;
 
-        public PngDevice(Resolution resolution)
+        protected ImageDevice(Resolution resolution, ImageFormat format)
         {
             this.resolution = resolution;
+            this.format = format;
         }
 
         /// <summary>
@@ -76,56 +79,38 @@ namespace Aspose.Pdf.Devices
         {
             using (Bitmap image = Blank.Of(page, resolution))
             {
-                image.Save(output, ImageFormat.Png);
+                image.Save(output, format);
             }
+        }
+    }
+
+    /// <summary>
+    /// Writes a page as a PNG image.
+    /// </summary>
+    public class PngDevice : ImageDevice
+    {
+        public PngDevice(Resolution resolution) : base(resolution, ImageFormat.Png)
+        {
         }
     }
 
     /// <summary>
     /// Writes a page as a GIF image.
     /// </summary>
-    public class GifDevice
+    public class GifDevice : ImageDevice
     {
-        private readonly Resolution resolution;
-
-        public GifDevice(Resolution resolution)
+        public GifDevice(Resolution resolution) : base(resolution, ImageFormat.Gif)
         {
-            this.resolution = resolution;
-        }
-
-        /// <summary>
-        /// Plain stand-in: writes a blank white image of the page's size.
-        /// </summary>
-        public void Process(Page page, Stream output)
-        {
-            using (Bitmap image = Blank.Of(page, resolution))
-            {
-                image.Save(output, ImageFormat.Gif);
-            }
         }
     }
 
     /// <summary>
     /// Writes a page as a BMP image.
     /// </summary>
-    public class BmpDevice
+    public class BmpDevice : ImageDevice
     {
-        private readonly Resolution resolution;
-
-        public BmpDevice(Resolution resolution)
+        public BmpDevice(Resolution resolution) : base(resolution, ImageFormat.Bmp)
         {
-            this.resolution = resolution;
-        }
-
-        /// <summary>
-        /// Plain stand-in: writes a blank white image of the page's size.
-        /// </summary>
-        public void Process(Page page, Stream output)
-        {
-            using (Bitmap image = Blank.Of(page, resolution))
-            {
-                image.Save(output, ImageFormat.Bmp);
-            }
         }
     }
 
