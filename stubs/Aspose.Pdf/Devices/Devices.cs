@@ -119,34 +119,31 @@ namespace Aspose.Pdf.Devices
     /// </summary>
     public class EmfDevice
     {
-        private readonly Resolution resolution;
-
+        /// <summary>
+        /// A metafile is drawn in inches, so the resolution is not used.
+        /// </summary>
         public EmfDevice(Resolution resolution)
         {
-            this.resolution = resolution;
         }
 
         /// <summary>
-        /// Plain stand-in: writes a blank white image of the page's size. GDI+ has no EMF
-        /// encoder, so the image is drawn into a metafile recorded into the stream, framed at
-        /// the page's size in inches. Under Mono, libgdiplus records no metafile, so nothing is
-        /// written there.
+        /// Plain stand-in: records a blank white page of the page's size, in inches, into the
+        /// stream (GDI+ has no EMF encoder, so a metafile is recorded). Under Mono, libgdiplus
+        /// records no metafile, so nothing is written there.
         /// </summary>
         public void Process(Page page, Stream output)
         {
-            using (Bitmap image = Blank.Of(page, resolution))
             using (Bitmap reference = new Bitmap(1, 1))
             using (Graphics referenceGraphics = Graphics.FromImage(reference))
             {
-                RectangleF frame = new RectangleF(0, 0, (float)image.Width / resolution.Value, (float)image.Height / resolution.Value);
+                RectangleF frame = new RectangleF(0, 0, (float)(page.Size.Width / 72), (float)(page.Size.Height / 72));
                 IntPtr hdc = referenceGraphics.GetHdc();
                 try
                 {
                     using (Metafile metafile = new Metafile(output, hdc, frame, MetafileFrameUnit.Inch, EmfType.EmfOnly))
                     using (Graphics graphics = Graphics.FromImage(metafile))
                     {
-                        graphics.PageUnit = GraphicsUnit.Inch;
-                        graphics.DrawImage(image, frame);
+                        graphics.Clear(Color.White);
                     }
                 }
                 finally
