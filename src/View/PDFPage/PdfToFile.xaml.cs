@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Aspose.Words.Layout;
 using System.Collections;
-using LitJson;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Aspose.Pdf;
@@ -131,8 +130,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
         private bool isvip = false;
         System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
         /// <summary>
-        /// Reads the login state once; App.isvip must parse as a boolean. Every output box starts
-        /// at the CALNOLOR folder on the desktop.
+        /// Reads the login state, which Timer_Tick reads again every second; App.isvip must parse
+        /// as a boolean. Every output box starts at the CALNOLOR folder on the desktop.
         /// </summary>
         public PdfToFile()
         {
@@ -171,19 +170,19 @@ namespace DMSkin.CloudMusic.View.PDFPage
             }
         }
 
-        public string baifenbi { get; set; }
+        public string convertingPath { get; set; }
         /// <summary>
         /// Progress callback for the Word save only. It runs on the conversion thread and finds the
-        /// row whose Path equals baifenbi. It copies the TotalProgress value into the bound bar
+        /// row whose Path equals convertingPath. It copies the TotalProgress value into the bound bar
         /// (Maximum 100) and its label, and ignores other event types. First() throws if that row
         /// is no longer in dt.
         /// </summary>
-        public void ShowProgressOnConsole(Aspose.Pdf.UnifiedSaveOptions.ProgressEventHandlerInfo eventInfo)
+        public void ShowProgressInList(Aspose.Pdf.UnifiedSaveOptions.ProgressEventHandlerInfo eventInfo)
         {
             switch (eventInfo.EventType)
             {
                 case Aspose.Pdf.UnifiedSaveOptions.ProgressEventType.TotalProgress:
-                    FileConvertModel file = dt.Where(x => x.Path == baifenbi).First();
+                    FileConvertModel file = dt.Where(x => x.Path == convertingPath).First();
                     file.Process = eventInfo.Value;
                     file.Percentage = eventInfo.Value.ToString() + "%";
                     break;
@@ -239,8 +238,6 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         string filenamestr = "";
                         string foldstr = "";
                         string Retypath = "";
-                        Retypath = foldpath + "\\" + oldname;
-                        foldstr = foldpath;
                         // w_path_radio true writes next to the source PDF; otherwise output goes
                         // to newoutputpath. The output keeps the source name, e.g. C:\in\a.pdf
                         // with the source-folder option gives C:\in\a.docx.
@@ -268,11 +265,11 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         {
                             savetype.Mode = Aspose.Pdf.DocSaveOptions.RecognitionMode.Textbox;
                         }
-                        // ShowProgressOnConsole finds the row through baifenbi, so this must hold
+                        // ShowProgressInList finds the row through convertingPath, so this must hold
                         // the current file's path before Save starts reporting. This works because
                         // the loop converts one file at a time.
-                        baifenbi = InFile.Path;
-                        savetype.CustomProgressHandler = new Aspose.Pdf.UnifiedSaveOptions.ConversionProgressEventHandler(ShowProgressOnConsole);
+                        convertingPath = InFile.Path;
+                        savetype.CustomProgressHandler = new Aspose.Pdf.UnifiedSaveOptions.ConversionProgressEventHandler(ShowProgressInList);
                         string newfilename = "";
                         if (w_format == ".doc")
                         {
@@ -721,7 +718,6 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         //在转换之前执行Flatten方法
                         newfile.Flatten();
                         newfile.Pages.Accept(Txt);
-                        string[] con = Txt.Text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
                         string foldpath = System.IO.Path.GetDirectoryName(InFile.Path);//原来的路径
                         string oldname = System.IO.Path.GetFileNameWithoutExtension(InFile.Path);//原有文件的名字
                         string txtfilenamestr = "";
@@ -814,9 +810,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         }
                         string foldpath = System.IO.Path.GetDirectoryName(InFile.Path);//原来的路径
                         string oldname = System.IO.Path.GetFileNameWithoutExtension(InFile.Path);//原有文件的名字
-                        int page = newfile.Pages.Count;
                         string foldpathstr = "";
-                        string str8 = "";
+                        string foldname = "";
                         if (i_format == ".jpg")
                         {
                             if (i_path_radio)
@@ -829,7 +824,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             }
                             if (!(System.IO.Directory.Exists(foldpathstr)))//文件夹不存在，就创建文件夹
                                 System.IO.Directory.CreateDirectory(foldpathstr);
-                            str8 = oldname + "_jpg";
+                            foldname = oldname + "_jpg";
                             for (int i = 1; i <= newfile.Pages.Count; i++)
                             {
 
@@ -870,7 +865,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             }
                             if (!(System.IO.Directory.Exists(foldpathstr)))//文件夹不存在，就创建文件夹
                                 System.IO.Directory.CreateDirectory(foldpathstr);
-                            str8 = oldname + "_Png";
+                            foldname = oldname + "_Png";
                             for (int i = 1; i <= newfile.Pages.Count; i++)
 
                             {
@@ -907,7 +902,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             }
                             if (!(System.IO.Directory.Exists(foldpathstr)))//文件夹不存在，就创建文件夹
                                 System.IO.Directory.CreateDirectory(foldpathstr);
-                            str8 = oldname + "_gif";
+                            foldname = oldname + "_gif";
                             for (int i = 1; i <= newfile.Pages.Count; i++)
                             {
                                 FileConvertModel file1 = dt.Where(x => x.Path == InFile.Path).First();
@@ -943,7 +938,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             }
                             if (!(System.IO.Directory.Exists(foldpathstr)))//文件夹不存在，就创建文件夹
                                 System.IO.Directory.CreateDirectory(foldpathstr);
-                            str8 = oldname + "_bmp";
+                            foldname = oldname + "_bmp";
                             for (int i = 1; i <= newfile.Pages.Count; i++)
                             {
                                 FileConvertModel file1 = dt.Where(x => x.Path == InFile.Path).First();
@@ -979,7 +974,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                             }
                             if (!(System.IO.Directory.Exists(foldpathstr)))//文件夹不存在，就创建文件夹
                                 System.IO.Directory.CreateDirectory(foldpathstr);
-                            str8 = oldname + "_emf";
+                            foldname = oldname + "_emf";
                             for (int i = 1; i <= newfile.Pages.Count; i++)
                             {
                                 FileConvertModel file1 = dt.Where(x => x.Path == InFile.Path).First();
@@ -1008,9 +1003,9 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         //新增
                         if (userid != "" && userid != null)
                         {
-                            // The history entry records the image folder, with str8 (the folder
+                            // The history entry records the image folder, with foldname (the folder
                             // name) as the output name, not the single images.
-                            aPIHelper.InserFileConverData(oldname + ".pdf", InFile.Path, str8, foldpathstr, "PDF1", int.Parse(userid));
+                            aPIHelper.InserFileConverData(oldname + ".pdf", InFile.Path, foldname, foldpathstr, "PDF1", int.Parse(userid));
                         }
                     }
                 }
@@ -1687,11 +1682,11 @@ namespace DMSkin.CloudMusic.View.PDFPage
             }
             //改变文件页数
             //根据路径获取对象 
-            FileConvertModel stance1 = dt.Where(x => x.Path == oldfilepath).First();
+            FileConvertModel file = dt.Where(x => x.Path == oldfilepath).First();
             // Protected files were listed with Pages "有密码". Writing the real count here lets
             // Startconversion_Click parse it for the page range. First() requires a row with this
             // exact path in dt.
-            stance1.Pages = pdfDocument.Pages.Count().ToString();
+            file.Pages = pdfDocument.Pages.Count().ToString();
             pdfDocument.Dispose();
             pdfFileInfo.Dispose();
             return result;
@@ -1774,16 +1769,16 @@ namespace DMSkin.CloudMusic.View.PDFPage
         }
         private string outputpath(string oldpath)
         {
-            string resualt = oldpath;
+            string selectedPath = oldpath;
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
             System.Windows.Forms.DialogResult result = dialog.ShowDialog();
             // Cancel returns the folder the path box already holds, so it stays as it was.
             if (result == System.Windows.Forms.DialogResult.Cancel)
             {
-                return resualt;
+                return selectedPath;
             }
-            resualt = dialog.SelectedPath.Trim();
-            return resualt;
+            selectedPath = dialog.SelectedPath.Trim();
+            return selectedPath;
         }
         private void Deletebtn_Click(object sender, RoutedEventArgs e)
         {
@@ -1811,7 +1806,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         {
                             for (int i = dt.Count - 1; i >= 0; i--)
                             {
-                                dt.RemoveAt(i);//删除订单列表中的选定的行
+                                dt.RemoveAt(i);
                             }
                             // uploadfile is the Word tab's drop area; it is shown again and the
                             // list is hidden.
@@ -1836,8 +1831,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
             for (int i = 0; i < dt.Count; i++)//全部序号从新生成
             {
                 int new_index = i + 1;
-                string index = dt[i].Code.ToString();
-                dt[i].Code = int.Parse(index.Replace(index, new_index.ToString()));
+                string oldCode = dt[i].Code.ToString();
+                dt[i].Code = int.Parse(oldCode.Replace(oldCode, new_index.ToString()));
             }
             listView.Items.Refresh();  //刷新界面
             if (dt.Count == 0)
@@ -1869,22 +1864,22 @@ namespace DMSkin.CloudMusic.View.PDFPage
                 // sc.Pagetext carries the chosen text to update(); pagetypes true applies it to
                 // every row.
                 sc.Pagetext = win.pagetest;//获取输入框数字
-                bool types = win.pagetypes;
-                update(selectindex, types);//添加行数据序号转换
+                bool applyToAll = win.pagetypes;
+                update(selectindex, applyToAll);
             }
         }
         /// <summary>
-        /// Applies the chosen range to one row, or to all rows when types is true. Progress and
+        /// Applies the chosen range to one row, or to all rows when applyToAll is true. Progress and
         /// output links are cleared so results of an earlier range cannot be opened from the row.
         /// </summary>
-        public void update(int pageindex, bool types)//添加行数据序号转换
+        public void update(int pageindex, bool applyToAll)
         {
-            if (types == true)
+            if (applyToAll == true)
             {
                 for (int i = 0; i < dt.Count; i++)
                 {
-                    string index1 = dt[i].Pagetext.ToString();
-                    dt[i].Pagetext = index1.Replace(index1, sc.Pagetext);
+                    string oldText = dt[i].Pagetext.ToString();
+                    dt[i].Pagetext = oldText.Replace(oldText, sc.Pagetext);
                     dt[i].Process = 0;
                     dt[i].Percentage = "0%";
                     dt[i].Openfile = "";
@@ -1894,8 +1889,8 @@ namespace DMSkin.CloudMusic.View.PDFPage
             }
             else
             {
-                string index = dt[pageindex].Pagetext.ToString();
-                dt[pageindex].Pagetext = index.Replace(index, sc.Pagetext);
+                string oldText = dt[pageindex].Pagetext.ToString();
+                dt[pageindex].Pagetext = oldText.Replace(oldText, sc.Pagetext);
                 dt[pageindex].Process = 0;
                 dt[pageindex].Percentage = "0%";
                 dt[pageindex].Openfile = "";
@@ -2187,7 +2182,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
             {
                 _files.Clear();
                 string[] newdt = (string[])e.Data.GetData(DataFormats.FileDrop);
-                string name, Suffix = "";
+                string name;
                 int fileCount = newdt.Length;//记录总数
                 int allNum = 3;//检测文件数
                 if (isvip)
