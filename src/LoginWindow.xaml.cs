@@ -1,6 +1,5 @@
 using DMSkin.CloudMusic.Helper;
 using DMSkin.CloudMusic.View.PromptForm;
-using Microsoft.CSharp.RuntimeBinder;
 using mshtml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -9,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -55,7 +53,7 @@ namespace DMSkin.CloudMusic
             {
                 SetSilent(wechatlogin, true); // make it silent
             };
-            wechatlogin.LoadCompleted += wb_Navigated;
+            wechatlogin.LoadCompleted += wechatlogin_LoadCompleted;
             timer.Interval = TimeSpan.FromMilliseconds(1000);
             timer.Tick += Timer_Tick;
             timer.Start();
@@ -205,7 +203,7 @@ namespace DMSkin.CloudMusic
              
         }
 
-        void wb_Navigated(object sender, NavigationEventArgs e)
+        void wechatlogin_LoadCompleted(object sender, NavigationEventArgs e)
         {
             try
             {
@@ -290,7 +288,7 @@ namespace DMSkin.CloudMusic
                 wc.Encoding = Encoding.UTF8;
                 try
                 {
-                    string returnClassroom = wc.DownloadString(GetPhoneCodeByTencent);
+                    wc.DownloadString(GetPhoneCodeByTencent);
                 }
                 catch (WebException)
                 {
@@ -322,7 +320,7 @@ namespace DMSkin.CloudMusic
             if (vecodeinfo != "" && btnbadge != "发送短信" && phoneinfo == Ephone && phoneinfo != "")
             {
                 btn_plogin.Content = "登录中";
-                string GetUserVipById = "http://service.example/ProductAPI/LoginRegistWithPhone?phone=" + phoneinfo + "&producttype=PDF&verifycode=" + Uri.EscapeDataString(vecodeinfo);
+                string loginUrl = "http://service.example/ProductAPI/LoginRegistWithPhone?phone=" + phoneinfo + "&producttype=PDF&verifycode=" + Uri.EscapeDataString(vecodeinfo);
 
                 WebClient wc = new WebClient();
                 wc.Encoding = Encoding.UTF8;
@@ -331,8 +329,8 @@ namespace DMSkin.CloudMusic
                 string jucode;
                 try
                 {
-                    string returnClassroom = wc.DownloadString(GetUserVipById);
-                    jojir = JObject.Parse(returnClassroom);
+                    string reply = wc.DownloadString(loginUrl);
+                    jojir = JObject.Parse(reply);
                     if (jojir["code"].ToString() != "1")
                     {
                         NoFileWindow win = new NoFileWindow("验证码输入错误");

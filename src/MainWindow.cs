@@ -9,7 +9,6 @@ using System.Threading;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -213,7 +212,6 @@ namespace DMSkin.CloudMusic
         /// </summary>
         private void linkDmsite_Click(object sender, RoutedEventArgs e)
         {
-            Hyperlink link = sender as Hyperlink;
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://wpa.qq.com/msgrd?v=3&uin=123456789&site=qq&menu=yes"));
 
         }
@@ -371,7 +369,7 @@ namespace DMSkin.CloudMusic
 
         #region 各导航
         /// <summary>
-        /// 姓名导航 PDF转文件
+        /// PDF转文件
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -679,7 +677,6 @@ namespace DMSkin.CloudMusic
                     new Action(() =>
                     {
                         Thread.Sleep(0);
-                        var test = this.username.Text;
                         if (App.userid != "" && App.userid != null)
                         {
                             VIPWindow vipview = new VIPWindow(App.userimage, App.userid, App.username, App.usertype);

@@ -15,12 +15,12 @@ namespace DMSkin.CloudMusic
         public string pagetest;
         public bool pagetypes = false;
 
-        public SelectPageNumber(int pageindex, int num)
+        public SelectPageNumber(int pageindex, int pageCount)
         {
             InitializeComponent();
             this.Owner = System.Windows.Application.Current.MainWindow;
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
-            this.pages = num;
+            this.pages = pageCount;
             this.pageIndex = pageindex;
             // Both page fields are locked when the flag is missing or empty. Otherwise bool.Parse
             // accepts only "true" or "false", so any other value throws here.

@@ -11,7 +11,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -454,7 +453,6 @@ namespace DMSkin.CloudMusic
 
         private void linkDmsite_Click(object sender, RoutedEventArgs e)
         {
-            Hyperlink link = sender as Hyperlink;
             Process.Start(new ProcessStartInfo("http://wpa.qq.com/msgrd?v=3&uin=10000&site=qq&menu=yes"));
         }
 
