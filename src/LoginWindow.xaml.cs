@@ -109,11 +109,11 @@ namespace DMSkin.CloudMusic
                         ImageBrush vimage2 = (ImageBrush)Application.Current.MainWindow.FindName("vimage2");
 
                         byte[] imagePics = CommonHelper.GetImageFromResponse(userimage);
-                        var dd = new System.IO.MemoryStream(imagePics);
-                        BitmapFrame bk = BitmapFrame.Create(dd, BitmapCreateOptions.IgnoreColorProfile, BitmapCacheOption.None);
-                        uimage.ImageSource = bk;
-                        vimage.ImageSource = bk;
-                        vimage2.ImageSource = bk;
+                        var ms = new System.IO.MemoryStream(imagePics);
+                        BitmapFrame bitmap = BitmapFrame.Create(ms, BitmapCreateOptions.IgnoreColorProfile, BitmapCacheOption.None);
+                        uimage.ImageSource = bitmap;
+                        vimage.ImageSource = bitmap;
+                        vimage2.ImageSource = bitmap;
                     }
                     string incomFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Login.txt";
                     FileStream fsInfo = new FileStream(incomFilePath, FileMode.Create);

@@ -227,8 +227,7 @@ namespace DMSkin.CloudMusic
             var win = new View.PromptForm.CloseWindow("您确定要退出CALNOLOR吗？");
             if ((bool)win.ShowDialog())
             {
-                string result = win.YesOrNo;
-                if (result == "OK")
+                if (win.YesOrNo == "OK")
                 {
                     e.Cancel = false;      //退出窗口事件             
                 }

@@ -1801,8 +1801,7 @@ namespace DMSkin.CloudMusic.View.PDFPage
                         // Both a true dialog result and YesOrNo "OK" are needed before anything is
                         // removed. Rows are removed from the end so the remaining indices stay
                         // valid.
-                        string winstr = win1.YesOrNo;
-                        if (winstr == "OK")
+                        if (win1.YesOrNo == "OK")
                         {
                             for (int i = dt.Count - 1; i >= 0; i--)
                             {
